@@ -52,8 +52,7 @@ public sealed class GnssService : IDisposable
         {
             // Sends one fix right away instead of waiting for the first PositionChanged. If it
             // fails, tracking stays active.
-            var position = await _geolocator.GetGeopositionAsync();
-            PushPosition(position);
+            PushPosition(await _geolocator.GetGeopositionAsync());
         }
         catch (Exception ex)
         {
@@ -95,8 +94,7 @@ public sealed class GnssService : IDisposable
             Speed = speed,
             PositionSource = MapPositionSource(c.PositionSource)
         };
-        var json = JsonSerializer.Serialize(dto, JsonOptions);
-        _onSampleJson(json);
+        _onSampleJson(JsonSerializer.Serialize(dto, JsonOptions));
     }
 
     private static string MapPositionSource(PositionSource source) => source switch
